@@ -118,7 +118,6 @@ public class MoreGamesTests
     public void MoreGamesListsOtherGamesWithIconsAndFollowsTheConnection()
     {
         IWebProxy proxy = HttpClient.DefaultProxy;
-        int width = Screen.width, height = Screen.height;
         using (Server server = new Server())
         {
             try
@@ -130,9 +129,9 @@ public class MoreGamesTests
                 server.files["/feed.json"] = Encoding.UTF8.GetBytes("[" + string.Join(",", string.Format(game, 1, "Own", "game", "own"), string.Format(game, 2, "Sky Draw", "sky", "sky"), string.Format(game, 3, "Sea Draw", "sea", "missing")) + "]");
                 // WebView's fixed http://www.google.com reaches the listener through the proxy setting.
                 HttpClient.DefaultProxy = new WebProxy(server.url);
+                Engine.Reset();
                 Screen.width = 1920;
                 Screen.height = 1080;
-                Engine.Reset();
                 SceneManager.AddScene("MoreGames", MoreGamesScene);
                 feedUrl = server.url + "/feed.json";
                 Application.LoadLevel("MoreGames");
@@ -169,8 +168,6 @@ public class MoreGamesTests
             finally
             {
                 HttpClient.DefaultProxy = proxy;
-                Screen.width = width;
-                Screen.height = height;
             }
         }
     }

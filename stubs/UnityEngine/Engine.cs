@@ -49,6 +49,8 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.DeleteAll();
             Application.Reset();
+            Screen.width = 1024;
+            Screen.height = 768;
             SceneManagement.SceneManager.Reset();
             Resources.cache.Clear();
             Physics2D.contacts.Clear();
