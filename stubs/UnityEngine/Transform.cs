@@ -68,6 +68,11 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
+            if (ReferenceEquals(newParent, parentValue))
+            {
+                // The same parent keeps the sibling order, as in Unity.
+                return;
+            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;
