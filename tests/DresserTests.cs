@@ -35,9 +35,7 @@ public class DresserTests : IDisposable
         void Made(StreamingContext context) { made = true; }
     }
 
-    /// <summary>
-    /// Writes PlayerProperties under another assembly's name, as the game's Unity build saved it.
-    /// </summary>
+    // Writes PlayerProperties under another assembly's name, as the game's Unity build saved it.
     class UnityAssemblyBinder : SerializationBinder
     {
         public override void BindToName(Type type, out string assemblyName, out string typeName)
@@ -141,9 +139,7 @@ public class DresserTests : IDisposable
         dresser.panels.GetChild(panel).GetChild(0).GetChild(index).GetComponent<Button>().onClick.Invoke();
     }
 
-    /// <summary>
-    /// The character wears the outfit, PlayerProperties holds it and its buttons alone are marked.
-    /// </summary>
+    // The character wears the outfit, PlayerProperties holds it and its buttons alone are marked.
     void AssertOutfit(int head, int hair, int eye, int foot, int body, int skin)
     {
         PlayerProperties p = parts.playerProperties;

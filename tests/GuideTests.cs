@@ -21,9 +21,7 @@ public class GuideTests
         return go.transform;
     }
 
-    /// <summary>
-    /// Two eye sets (each with a pupil), a blink object and three mouths; eye set 0 and mouth 0 show.
-    /// </summary>
+    // Two eye sets (each with a pupil), a blink object and three mouths; eye set 0 and mouth 0 show.
     static FaceController Face(string name)
     {
         FaceController face = Scenes.Object(name, null, typeof(FaceController)).GetComponent<FaceController>();

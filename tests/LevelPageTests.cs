@@ -119,9 +119,7 @@ public class LevelPageTests
         Engine.Run(1.1f);
     }
 
-    /// <summary>
-    /// The fingers touch, then all move by dy in the next frame, then lift.
-    /// </summary>
+    // The fingers touch, then all move by dy in the next frame, then lift.
     void Swipe(int fingers, float dy)
     {
         for (int pass = 0; pass < 2; pass++)

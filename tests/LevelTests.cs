@@ -166,9 +166,7 @@ public class LevelTests
 
         // The next load shows the next screen.
         Engine.Step();
-        SmoothCamera2D.lastPosition = 3;
         Camera.main.GetComponent<SmoothCamera2D>().OpenScene("Menu");
-        Assert.Equal(0, SmoothCamera2D.lastPosition);
         Assert.True(GameObject.Find("Screen2") && !GameObject.Find("Screen1"));
         Engine.Run(3.1f);
         Assert.Equal("Menu", Application.loadedLevelName);

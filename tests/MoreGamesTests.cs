@@ -19,9 +19,7 @@ using Xunit;
 /// </summary>
 public class MoreGamesTests
 {
-    /// <summary>
-    /// Answers GET requests on 127.0.0.1 from files by path (404 otherwise), as a proxy too.
-    /// </summary>
+    // Answers GET requests on 127.0.0.1 from files by path (404 otherwise), as a proxy too.
     sealed class Server : IDisposable
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
@@ -74,9 +72,7 @@ public class MoreGamesTests
         return png;
     }
 
-    /// <summary>
-    /// Simulated frames outrun real HTTP: steps until the condition holds or the real-time limit passes.
-    /// </summary>
+    // Simulated frames outrun real HTTP: steps until the condition holds or the real-time limit passes.
     static bool StepUntil(Func<bool> condition, double seconds = 5)
     {
         Stopwatch watch = Stopwatch.StartNew();
