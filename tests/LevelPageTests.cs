@@ -225,7 +225,7 @@ public class LevelPageTests
         for (int round = 0; round < 2; round++)
         {
             UnityEngine.Random.InitState(round == 0 ? 1 : 4);
-            gate.moregames = round == 1;
+            gate.moregames = round == 0;
             gate.init();
             Assert.Equal(round == 0 ? "Swipe two fingers up to access this feature" : "Swipe three fingers down to access this feature", Asked());
             Engine.Run(2);
@@ -241,11 +241,11 @@ public class LevelPageTests
 
             SwipeAsked(true);
             Assert.False(dark.activeSelf);
-            Assert.Equal(round == 0 ? 1 : 0, PlayerPrefs.GetInt("Purchased"));
-            Assert.Equal(round == 1, gate.moregamesPanel.activeSelf);
+            Assert.Equal(round, PlayerPrefs.GetInt("Purchased"));
+            Assert.Equal(round == 0, gate.moregamesPanel.activeSelf);
             Engine.Run(2);
             Assert.Equal(0, gate.GetComponent<Image>().color.a);
-            PlayerPrefs.SetInt("Purchased", 0);
+            gate.moregamesPanel.SetActive(false);
         }
 
         // The exit button closes the gate; with no touch for appTime seconds it fades out.
