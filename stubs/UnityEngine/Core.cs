@@ -15,13 +15,11 @@ namespace UnityEngine
         public static float time;
         public static float timeScale = 1;
         public static float realtimeSinceStartup;
-        public static int frameCount;
 
         internal static void Reset()
         {
             deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
             timeScale = 1;
-            frameCount = 0;
         }
 
         internal static void Advance(float dt)
@@ -30,13 +28,12 @@ namespace UnityEngine
             deltaTime = dt * timeScale;
             time += deltaTime;
             realtimeSinceStartup += dt;
-            frameCount++;
         }
     }
 
     public enum KeyCode
     {
-        None, Space, Escape, Return, UpArrow, DownArrow, LeftArrow, RightArrow,
+        None, Space, Escape, UpArrow, DownArrow,
         A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
     }
 
@@ -109,7 +106,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseNow && mouseBefore; }
         public static bool GetKey(KeyCode key) { return keysNow.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysNow.Contains(key) && !keysBefore.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return !keysNow.Contains(key) && keysBefore.Contains(key); }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
     }
@@ -145,7 +141,6 @@ namespace UnityEngine
         }
 
         public static string loadedLevelName { get { return SceneManagement.SceneManager.current == null ? "" : SceneManagement.SceneManager.current.name; } }
-        public static int loadedLevel { get { return SceneManagement.SceneManager.current == null ? -1 : SceneManagement.SceneManager.current.buildIndex; } }
 
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
@@ -173,7 +168,6 @@ namespace UnityEngine
         public static float GetFloat(string key) { return GetFloat(key, 0); }
         public static float GetFloat(string key, float defaultValue) { object v; return values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static void SetFloat(string key, float value) { values[key] = value; }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static void DeleteAll() { values.Clear(); }
     }
 
@@ -213,7 +207,6 @@ namespace UnityEngine.SceneManagement
     public class Scene
     {
         public string name;
-        public int buildIndex;
         internal Action build;
     }
 
@@ -235,10 +228,8 @@ namespace UnityEngine.SceneManagement
 
         public static void AddScene(string name, Action build)
         {
-            scenes.Add(new Scene { name = name, buildIndex = scenes.Count, build = build });
+            scenes.Add(new Scene { name = name, build = build });
         }
-
-        public static Scene GetActiveScene() { return current; }
 
         public static void LoadScene(string name) { Request(scenes.FirstOrDefault(s => s.name == name), name); }
         public static void LoadScene(int index) { Request(index >= 0 && index < scenes.Count ? scenes[index] : null, index.ToString()); }

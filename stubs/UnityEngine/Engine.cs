@@ -65,7 +65,9 @@ namespace UnityEngine
         {
             Time.Advance(dt);
             Input.NextFrame();
-            foreach (MonoBehaviour b in Live())
+            // Scripts added during the frame start on the next one, so this frame's list serves it all.
+            List<MonoBehaviour> live = Live();
+            foreach (MonoBehaviour b in live)
             {
                 if (!b.started && b.isActiveAndEnabled && !b.destroyed)
                 {
@@ -75,13 +77,13 @@ namespace UnityEngine
             }
             if (Time.timeScale > 0)
             {
-                Send("FixedUpdate");
+                Send(live, "FixedUpdate");
                 Physics2D.Simulate(Time.deltaTime);
             }
-            Send("Update");
+            Send(live, "Update");
             RunInvokes();
             RunCoroutines();
-            Send("LateUpdate");
+            Send(live, "LateUpdate");
             EndOfFrame();
         }
 
@@ -113,9 +115,9 @@ namespace UnityEngine
             return list;
         }
 
-        static void Send(string message)
+        static void Send(List<MonoBehaviour> live, string message)
         {
-            foreach (MonoBehaviour b in Live())
+            foreach (MonoBehaviour b in live)
             {
                 if (b.started && b.isActiveAndEnabled && !b.destroyed)
                 {
@@ -453,24 +455,13 @@ namespace UnityEngine
         /// </summary>
         public static GameObject Prefab(GameObject go)
         {
-            foreach (Transform t in go.GetComponentsInTree())
-            {
-                t.gameObject.isAsset = true;
-                objects.Remove(t.gameObject);
-            }
-            return go;
-        }
-
-        static IEnumerable<Transform> GetComponentsInTree(this GameObject go)
-        {
-            yield return go.transform;
+            go.isAsset = true;
+            objects.Remove(go);
             foreach (Transform child in go.transform.children)
             {
-                foreach (Transform t in child.gameObject.GetComponentsInTree())
-                {
-                    yield return t;
-                }
+                Prefab(child.gameObject);
             }
+            return go;
         }
     }
 }

@@ -131,11 +131,6 @@ namespace UnityEngine
         internal override Vector2[] WorldPoints() { return points.Select(World).ToArray(); }
     }
 
-    public enum ForceMode2D
-    {
-        Force, Impulse
-    }
-
     /// <summary>
     /// Moves its object by velocity and angularVelocity (degrees a second) each FixedUpdate; AddForce
     /// changes the velocity by force / mass over the step.
@@ -145,7 +140,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float mass = 1;
-        public float gravityScale = 1;
         [NonSerialized] Vector2 force;
 
         public void AddForce(Vector2 f)

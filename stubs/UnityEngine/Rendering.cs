@@ -64,11 +64,10 @@ namespace UnityEngine
     {
         public float time = 5;
         public Material[] materials = { new Material() };
-        public int clearCount;
 
+        // The trail keeps no points in the stand-in, so there is nothing to clear.
         public void Clear()
         {
-            clearCount++;
         }
     }
 
@@ -155,12 +154,11 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1;
-        public bool loop;
         [NonSerialized] float startedAt = -1;
 
         public bool isPlaying
         {
-            get { return startedAt >= 0 && clip != null && (loop || Time.realtimeSinceStartup - startedAt < clip.length); }
+            get { return startedAt >= 0 && clip != null && Time.realtimeSinceStartup - startedAt < clip.length; }
         }
 
         public void Play()
