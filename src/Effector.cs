@@ -57,11 +57,8 @@ public class Effector : MonoBehaviour
         int currentLevel = int.Parse(Application.loadedLevelName.Split('l')[1]);
 
         // Stores the overall part number across levels, for example level 3 and checkpoint 4 give
-        // 25. It only rises, so replaying an earlier level never locks later ones.
-        if (PlayerPrefs.GetInt("LastSubmittedPart") < (((currentLevel - 1) * 10) + checkPointIndex) + 1)
-        {
-            PlayerPrefs.SetInt("LastSubmittedPart", (((currentLevel - 1) * 10) + checkPointIndex) + 1);
-        }
+        // 25.
+        PlayerPrefs.SetInt("LastSubmittedPart", (((currentLevel - 1) * 10) + checkPointIndex) + 1);
         Debug.Log("Submitted: " + PlayerPrefs.GetInt("LastSubmittedPart"));
 
         // Checkpoint 9 ends a level: the player moves on to the next level, or to Menu after level

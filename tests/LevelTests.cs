@@ -127,7 +127,8 @@ public class LevelTests
         Engine.Run(1);
         Assert.Equal(1f, block.GetComponent<SpriteRenderer>().color.a);
 
-        // Leaving checkpoint 9 loads the menu after Level6, else the next level; a replay lowers nothing.
+        // Leaving checkpoint 9 loads the menu after Level6, else the next level; a replay lowers
+        // LastSubmittedPart but not LastSubmittedSet.
         FinishLevel("Level6");
         Assert.Equal("Menu", Application.loadedLevelName);
         Assert.Equal(60, PlayerPrefs.GetInt("LastSubmittedPart"));
@@ -135,7 +136,7 @@ public class LevelTests
         FinishLevel("Level3");
         Assert.Equal("Level4", Application.loadedLevelName);
         Assert.Equal(0, PlayerPrefs.GetInt("CheckPointIndex"));
-        Assert.Equal(60, PlayerPrefs.GetInt("LastSubmittedPart"));
+        Assert.Equal(30, PlayerPrefs.GetInt("LastSubmittedPart"));
         Assert.Equal(6, PlayerPrefs.GetInt("LastSubmittedSet"));
     }
 

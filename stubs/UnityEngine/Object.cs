@@ -89,7 +89,6 @@ namespace UnityEngine
         [NonSerialized] internal bool activeSelfValue = true;
         [NonSerialized] internal bool persistent;
         [NonSerialized] internal bool isAsset;
-        [NonSerialized] internal bool awoken;
         public string tag = "Untagged";
         public int layer;
 
