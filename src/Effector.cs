@@ -53,6 +53,12 @@ public class Effector : MonoBehaviour
     }
     void OnTriggerExit2D(Collider2D other)
     {
+        // Only the player leaving counts as passing the checkpoint.
+        if (other.gameObject.name != "Player")
+        {
+            return;
+        }
+
         // Takes the level number from the scene name after splitting on 'l', so "Level3" gives 3.
         int currentLevel = int.Parse(Application.loadedLevelName.Split('l')[1]);
 

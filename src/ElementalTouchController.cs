@@ -57,7 +57,7 @@ public class ElementalTouchController : MonoBehaviour
         // the first found is used.
         Collider2D obstacle = Physics2D.OverlapCircle(targetElement.transform.position, 1, obstacleMask);
 
-        if (obstacle && obstacle.gameObject)
+        if (obstacle && obstacle.gameObject && obstacle.gameObject.GetComponent<BlockObject>())
         {
             Debug.Log(obstacle.name);
             // The two enums are compared by name, not by value, so their order can differ but the

@@ -32,7 +32,7 @@ public class LevelSceneController : MonoBehaviour
         SetValues();
         SetLevelStates();
     }
-    void FixedUpdate()
+    void LateUpdate()
     {
 
         if (Input.GetMouseButtonDown(0))

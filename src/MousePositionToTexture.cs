@@ -51,14 +51,15 @@ public class MousePositionToTexture : MonoBehaviour
                 Vector3 position = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -transform.position.z));
                 marker.transform.position = position;
                 marker.GetComponent<TrailRenderer>().time = 0;
+                touchLatePosition = position;
 
             }
             else if (Input.GetMouseButton(0))
             {
                 Vector3 position = GetComponent<Camera>().ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, -transform.position.z));
 
-                // Vector3.zero is treated as "no previous point". It is never reset on release, so
-                // the first move of a new stroke measures from where the last stroke ended.
+                // Vector3.zero is treated as "no previous point"; a press sets it, so a new stroke
+                // measures from where it starts.
                 if (touchLatePosition == Vector3.zero)
                 {
                     touchLatePosition = position;

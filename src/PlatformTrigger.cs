@@ -74,8 +74,8 @@ public class PlatformTrigger : MonoBehaviour
 
                 GetComponent<Animator>().SetBool("Push", true);
 
-                // Toggle plates are driven from FixedUpdate through onTrigger, not here.
-                if (targetObject != null && !isToggle)
+                // Toggle plates, and one-shots once fired, are driven from FixedUpdate, not here.
+                if (targetObject != null && !isToggle && !oneShotActive)
                 {
                     EventListener();
 
@@ -173,7 +173,7 @@ public class PlatformTrigger : MonoBehaviour
 
             GetComponent<Animator>().SetBool("Push", true);
 
-            if (targetObject != null && !isToggle)
+            if (targetObject != null && !isToggle && !oneShotActive)
             {
                 EventListener();
 
@@ -182,6 +182,12 @@ public class PlatformTrigger : MonoBehaviour
                     oneShotActive = true;
                 }
             }
+        }
+        else if (Input.GetKeyUp(KeyCode.Space))
+        {
+            onTrigger = false;
+
+            GetComponent<Animator>().SetBool("Push", false);
         }
     }
 

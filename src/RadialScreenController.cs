@@ -31,6 +31,7 @@ public class RadialScreenController : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             mouseLatePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
+            currentButton = null;
 
             RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 
@@ -51,7 +52,7 @@ public class RadialScreenController : MonoBehaviour
             Vector3 diff = lateMousePos - mouseLatePos;
 
             // Accumulates the world-space drag distance since the press.
-            threshHold += diff;
+            threshHold.x += diff.magnitude;
 
             mouseLatePos = lateMousePos;
         }

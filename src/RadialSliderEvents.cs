@@ -54,6 +54,8 @@ public class RadialSliderEvents : MonoBehaviour, IPointerEnterHandler, IPointerE
         Debug.Log(this.gameObject.name);
 
         mouseOver = true;
+        // A drag that left the cell and comes back measures from here, not from where it left.
+        mouseLatePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
 
         highlightCell(true);
     }

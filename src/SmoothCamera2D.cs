@@ -55,9 +55,11 @@ public class SmoothCamera2D : MonoBehaviour
         }
     }
     void ChangePos(){
-        // There is no upper bound here. positionIndex must stay below camPositions.childCount, or
-        // GetChild in Update fails.
-        positionIndex++;
+        // Stops at the last camera position, so GetChild in Update stays within camPositions.
+        if (positionIndex < camPositions.childCount - 1)
+        {
+            positionIndex++;
+        }
         lastPosition = positionIndex;
     }
     void Update()

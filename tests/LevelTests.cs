@@ -128,12 +128,16 @@ public class LevelTests
         Assert.Equal(1f, block.GetComponent<SpriteRenderer>().color.a);
 
         // Leaving checkpoint 9 loads the menu after Level6, else the next level; a replay lowers
-        // LastSubmittedPart but not LastSubmittedSet.
+        // LastSubmittedPart but not LastSubmittedSet; a block leaving it saves nothing.
         FinishLevel("Level6");
         Assert.Equal("Menu", Application.loadedLevelName);
         Assert.Equal(60, PlayerPrefs.GetInt("LastSubmittedPart"));
         Assert.Equal(6, PlayerPrefs.GetInt("LastSubmittedSet"));
         FinishLevel("Level3");
+        GameObject rock = Body("Rock", "Block", 95, 0);
+        Engine.Step();
+        Move(rock, 200, 0);
+        Engine.Step();
         Assert.Equal("Level4", Application.loadedLevelName);
         Assert.Equal(0, PlayerPrefs.GetInt("CheckPointIndex"));
         Assert.Equal(30, PlayerPrefs.GetInt("LastSubmittedPart"));

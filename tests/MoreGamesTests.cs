@@ -339,7 +339,10 @@ public class MoreGamesTests
         events.OnPointerEnter(new PointerEventData());
         Drag(Vector2.zero, Vector2.right);
         events.OnPointerExit(new PointerEventData());
-        Drag(Vector2.zero, Vector2.right);
+        Pointer(Vector2.zero, true);
+        Pointer(Vector2.right, true);
+        events.OnPointerEnter(new PointerEventData());
+        Drag(Vector2.right, Vector2.right);
         Assert.Equal(1, events.parentScrollRect.content.anchoredPosition.x, 0.001f);
         events.OnPointerClick(new PointerEventData());
         events.OnPointerDown(new PointerEventData());
