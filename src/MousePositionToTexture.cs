@@ -93,50 +93,49 @@ public class MousePositionToTexture : MonoBehaviour
     }
      
     /// <summary>
-    /// The names are reversed here: minX and minY end up holding the largest coordinates and maxX
-    /// and maxY the smallest. This assumes all points lie within ±1000.
+    /// Finds the stroke's bounding box. This assumes all points lie within ±1000.
     /// </summary>
-    void FindBounces()
+    void FindBounds()
     {
-        float minX = -1000;
-        float maxX = 1000;
+        float maxX = -1000;
+        float minX = 1000;
         for (int i = 0; i < positionList.Count; i++)
         {
 
-            if (positionList[i].x > minX)
-            {
-                minX = positionList[i].x;
-
-            }
-            if (positionList[i].x < maxX)
+            if (positionList[i].x > maxX)
             {
                 maxX = positionList[i].x;
 
             }
+            if (positionList[i].x < minX)
+            {
+                minX = positionList[i].x;
+
+            }
 
         }
-        float minY = -1000;
-        float maxY = 1000;
+        float maxY = -1000;
+        float minY = 1000;
         for (int i = 0; i < positionList.Count; i++)
         {
 
-            if (positionList[i].y > minY)
-            {
-                minY = positionList[i].y;
-
-            }
-            if (positionList[i].y < maxY)
+            if (positionList[i].y > maxY)
             {
                 maxY = positionList[i].y;
+
+            }
+            if (positionList[i].y < minY)
+            {
+                minY = positionList[i].y;
 
             }
 
         }
         // Moves the four corner markers onto the stroke's bounding box.
-        spritePack.GetChild(0).transform.position = new Vector3(maxX, minY, 0);
-        spritePack.GetChild(1).transform.position = new Vector3(maxX, maxY, 0);
-        spritePack.GetChild(2).transform.position = new Vector3(minX, minY, 0);
-        spritePack.GetChild(3).transform.position = new Vector3(minX, maxY, 0);
+        spritePack.GetChild(0).transform.position = new Vector3(minX, maxY, 0);
+        spritePack.GetChild(1).transform.position = new Vector3(minX, minY, 0);
+        spritePack.GetChild(2).transform.position = new Vector3(maxX, maxY, 0);
+        spritePack.GetChild(3).transform.position = new Vector3(maxX, minY, 0);
         Vector3 total = Vector3.zero;
         for (int i = 0; i < positionList.Count; i++)
         {
@@ -153,18 +152,18 @@ public class MousePositionToTexture : MonoBehaviour
         {
             Destroy(GameObject.Find("Finger").gameObject);
         }
-        GameObject Finger = new GameObject("Finger");
-        Finger.transform.position = new Vector3(centerPointX, centerPointY, 0);
+        GameObject finger = new GameObject("Finger");
+        finger.transform.position = new Vector3(centerPointX, centerPointY, 0);
         // Both sizes are positive (largest minus smallest), and the larger one divided by 5
         // becomes the scale unit.
-        float horizontalVert = minX - maxX;
-        float verticalVert = minY - maxY;
-        float centerPointDot = 0;
-        if (horizontalVert > verticalVert)
+        float width = maxX - minX;
+        float height = maxY - minY;
+        float scaleUnit = 0;
+        if (width > height)
         {
 
             Debug.Log("Horizontal");
-            centerPointDot = horizontalVert / 5;
+            scaleUnit = width / 5;
 
 
         }
@@ -172,36 +171,36 @@ public class MousePositionToTexture : MonoBehaviour
         {
             Debug.Log("Vertical");
 
-            centerPointDot = verticalVert / 5;
+            scaleUnit = height / 5;
         }
         for (int i = 0; i < positionList.Count; i++)
         {
 
-            GameObject g = (GameObject)Instantiate(dot, new Vector2(positionList[i].x, positionList[i].y), Quaternion.identity);
-            g.transform.SetParent(Finger.transform);
+            GameObject g = Instantiate(dot, new Vector2(positionList[i].x, positionList[i].y), Quaternion.identity);
+            g.transform.SetParent(finger.transform);
         }
         // Gap between the first and last sample, used by PathRecognizer.
         float distance = Vector3.Distance(new Vector2(positionList[0].x, positionList[0].y), new Vector2(positionList[positionList.Count - 1].x, positionList[positionList.Count - 1].y));
         Debug.Log("Distance: " + distance);
         GetComponent<PathRecognizer>().dotDistance = distance;
-        Finger.transform.position = controller.checkPosition.position;
+        finger.transform.position = controller.checkPosition.position;
         // Dividing by a fifth of the larger size makes that size 5 units whatever the trace size.
         // A stroke with no size in both directions would divide by zero.
-        Finger.transform.localScale /= centerPointDot;
-        float currentScale = Finger.transform.GetChild(0).localScale.x * (Finger.transform.localScale.x);
-        for (int i = 0; i < Finger.transform.childCount; i++)
+        finger.transform.localScale /= scaleUnit;
+        float currentScale = finger.transform.GetChild(0).localScale.x * (finger.transform.localScale.x);
+        for (int i = 0; i < finger.transform.childCount; i++)
         {
             // Resizes the dots so the first dot's world scale becomes 3, undoing the parent scale.
-            Finger.transform.GetChild(i).transform.localScale /= (currentScale / 3);
+            finger.transform.GetChild(i).transform.localScale /= (currentScale / 3);
 
         }
-        GetComponent<PathRecognizer>().origin = Finger;
+        GetComponent<PathRecognizer>().origin = finger;
 
 
     }
     void CreateTexture()
     {
-        FindBounces();
+        FindBounds();
         controller.Comparison();
 
     }
