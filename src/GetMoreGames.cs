@@ -48,10 +48,10 @@ public class GetMoreGames : MonoBehaviour
         }
     }
 
-    void AddClickEvet(Button b, SingleGameObject _singleGameObject)
+    void AddClickEvent(Button b, SingleGameObject singleGameObject)
     {
         // Buttons open the Android store link for every platform.
-        b.onClick.AddListener(delegate { OpenURL(_singleGameObject.Android); });
+        b.onClick.AddListener(delegate { OpenURL(singleGameObject.Android); });
     }
     void OpenURL(string targetURL)
     {
@@ -71,8 +71,7 @@ public class GetMoreGames : MonoBehaviour
                 b.AddComponent<ImageDownloader>().coverImageUri = singleGameObjectList[i].Icon;
                 b.transform.SetParent(parentPanel);
                 b.transform.localScale = Vector3.one;
-                Button buttonEvent = b.GetComponent<Button>();
-                AddClickEvet(buttonEvent, singleGameObjectList[i]);
+                AddClickEvent(b.GetComponent<Button>(), singleGameObjectList[i]);
             }
           
 
@@ -84,20 +83,19 @@ public class GetMoreGames : MonoBehaviour
         // The list is rebuilt from scratch, so a second fetch drops entries from the first.
         // Buttons already created stay.
         singleGameObjectList = new List<SingleGameObject>();
-        string allText = text.ToString();
-        Debug.Log(allText);
-        JSONObject json = new JSONObject(allText);
+        Debug.Log(text);
+        JSONObject json = new JSONObject(text);
         // Each feed entry must contain all six keys.
         foreach (JSONObject item in json.list)
         {
-            SingleGameObject _info = new SingleGameObject();
-            _info.Id = item["id"].str;
-            _info.Name = item["name"].str;
-            _info.Bundle = item["bundle"].str;
-            _info.Icon = item["icon"].str;
-            _info.Ios = item["ios"].str;
-            _info.Android = item["android"].str;
-            singleGameObjectList.Add(_info);
+            SingleGameObject info = new SingleGameObject();
+            info.Id = item["id"].str;
+            info.Name = item["name"].str;
+            info.Bundle = item["bundle"].str;
+            info.Icon = item["icon"].str;
+            info.Ios = item["ios"].str;
+            info.Android = item["android"].str;
+            singleGameObjectList.Add(info);
           
            
 

@@ -15,7 +15,7 @@ public class ImageDownloader : MonoBehaviour
     {
         if (!isFinished)
         {
-            StartCoroutine(DownloadCategoryBundle(imageUrl));
+            StartCoroutine(DownloadImage(imageUrl));
 
         }
 
@@ -30,7 +30,7 @@ public class ImageDownloader : MonoBehaviour
 
     }
 
-    IEnumerator DownloadCategoryBundle(string imageUrl)
+    IEnumerator DownloadImage(string imageUrl)
     {
         using (WWW www = new WWW(imageUrl))
         {

@@ -36,10 +36,9 @@ public class MoreGamesButton : MonoBehaviour
 
     void JSONDivider(string text)
     {
-        string allText = text.ToString();
-        Debug.Log(allText);
+        Debug.Log(text);
         string imageUrl = string.Empty;
-        JSONObject json = new JSONObject(allText);
+        JSONObject json = new JSONObject(text);
         foreach (JSONObject item in json.list)
         {
             // Stops at the first entry whose bundle matches. If none matches, no image is loaded.
