@@ -27,12 +27,12 @@ public class SmoothCamera2D : MonoBehaviour
     }
 
     void ResizeCamera(){
-        float defWidth = 0.75f;
-        float neWidth = Screen.width;
-        float neHeight = Screen.height;
-        float neAspect = (float)neWidth / (float)neHeight;
-        Debug.Log (neAspect);
-        float result = defWidth - neAspect;
+        float defaultAspect = 0.75f;
+        float screenWidth = Screen.width;
+        float screenHeight = Screen.height;
+        float screenAspect = screenWidth / screenHeight;
+        Debug.Log (screenAspect);
+        float result = defaultAspect - screenAspect;
 
         // Aspect 0.5625 gives 0.1875 * 2 / 0.1875 + 5 = 7. Aspect 0.75 gives 5.
         Camera.main.orthographicSize = result * 2 / 0.1875f + 5;
