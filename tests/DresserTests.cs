@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J7 dresser and J8 dresser keys, in a dresser scene built as the scripts expect.
+/// Dresser and dresser keys, in a dresser scene built as the scripts expect.
 /// </summary>
 public class DresserTests : IDisposable
 {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J13 drawing guide, J14 intro talk and blinking, J15 littles meeting, J19 small helpers.
+/// Drawing guide, intro talk and blinking, littles meeting, small helpers.
 /// </summary>
 public class GuideTests
 {

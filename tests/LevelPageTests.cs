@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J4 level page, J5 parent gate, J6 unlock purchase, on a level page of three packs of four levels.
+/// Level page, parent gate, unlock purchase, on a level page of three packs of four levels.
 /// </summary>
 public class LevelPageTests
 {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J9 level progress and J12 level mechanisms, in level scenes built in code.
+/// Level progress and level mechanisms, in level scenes built in code.
 /// </summary>
 public class LevelTests
 {

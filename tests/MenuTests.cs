@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// J1 splash, J2 menu, J3 music and sounds, through the start's scenes.
+/// Splash, menu, music and sounds, through the start's scenes.
 /// </summary>
 public class MenuTests
 {

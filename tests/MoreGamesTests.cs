@@ -15,7 +15,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// J16 more games (feed and icons from a listener on 127.0.0.1), J17 rate us, J18 radial level list.
+/// More games (feed and icons from a listener on 127.0.0.1), rate us, radial level list.
 /// </summary>
 public class MoreGamesTests
 {

@@ -8,7 +8,7 @@ using E = Element.ElementType;
 using Kind = BlockObject.BlockObjectTypes;
 
 /// <summary>
-/// J10 shape drawing and J11 elements on obstacles, in a level joined as the game's levels are: the
+/// Shape drawing and elements on obstacles, in a level joined as the game's levels are: the
 /// drawing camera, the score labels, the element tokens and an obstacle of each kind.
 /// </summary>
 public class ShapeTests
