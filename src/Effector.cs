@@ -7,8 +7,8 @@ public class Effector : MonoBehaviour
     public bool isActive;
     public float speed;
 
-    Transform pos1;
-    Transform pos2;
+    Transform point1;
+    Transform point2;
     Transform arrow;
     int direction;
 
@@ -20,8 +20,8 @@ public class Effector : MonoBehaviour
     void Start()
     {
         arrow = this.transform.Find("Arrow");
-        pos1 = this.transform.Find("Point1");
-        pos2 = this.transform.Find("Point2");
+        point1 = this.transform.Find("Point1");
+        point2 = this.transform.Find("Point2");
         effector = this.transform.Find("Effector").gameObject;
         block = this.transform.Find("Block").gameObject;
 
@@ -40,7 +40,7 @@ public class Effector : MonoBehaviour
             other.gameObject.GetComponent<PlayerController>().enabled = false;
 
             player = other.gameObject;
-            player.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 0);
+            player.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
             player.GetComponent<Animator>().SetBool("Fall", false);
             player.GetComponent<Animator>().SetFloat("speed", 1.0f);
             player.GetComponent<Animator>().SetBool("Ground", true);
@@ -125,16 +125,16 @@ public class Effector : MonoBehaviour
         // exactly, so the zero distance check switches direction.
         if (direction == 0)
         {
-            arrow.transform.position = Vector3.MoveTowards(arrow.transform.position, pos1.position, Time.deltaTime * speed);
-            if (Vector3.Distance(arrow.transform.position, pos1.position) == 0)
+            arrow.transform.position = Vector3.MoveTowards(arrow.transform.position, point1.position, Time.deltaTime * speed);
+            if (Vector3.Distance(arrow.transform.position, point1.position) == 0)
             {
                 direction = 1;
             }
         }
         else
         {
-            arrow.transform.position = Vector3.MoveTowards(arrow.transform.position, pos2.position, Time.deltaTime * speed);
-            if (Vector3.Distance(arrow.transform.position, pos2.position) == 0)
+            arrow.transform.position = Vector3.MoveTowards(arrow.transform.position, point2.position, Time.deltaTime * speed);
+            if (Vector3.Distance(arrow.transform.position, point2.position) == 0)
             {
                 direction = 0;
             }

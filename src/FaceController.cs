@@ -30,16 +30,16 @@ public class FaceController : MonoBehaviour {
 	public void ChangeEyeState(int index){
 		for(int i = 0; i < eyeSets.childCount; i++){
 			if(i == index){
-				Transform SpriteSets = eyeSets.GetChild(i);
-				SpriteSets.gameObject.GetComponent<FadeInOutScript>().StartFade(1, 2);
-				for(int j = 0; j < SpriteSets.transform.childCount; j++){
-					SpriteSets.GetChild(j).gameObject.GetComponent<FadeInOutScript>().StartFade(1,2);
+				Transform spriteSet = eyeSets.GetChild(i);
+				spriteSet.gameObject.GetComponent<FadeInOutScript>().StartFade(1, 2);
+				for(int j = 0; j < spriteSet.transform.childCount; j++){
+					spriteSet.GetChild(j).gameObject.GetComponent<FadeInOutScript>().StartFade(1,2);
 				}
 			}else{
-				Transform SpriteSets = eyeSets.GetChild(i);
-				SpriteSets.gameObject.GetComponent<FadeInOutScript>().StartFade(0, 2);
-				for(int j = 0; j < SpriteSets.transform.childCount; j++){
-					SpriteSets.GetChild(j).gameObject.GetComponent<FadeInOutScript>().StartFade(0,2);
+				Transform spriteSet = eyeSets.GetChild(i);
+				spriteSet.gameObject.GetComponent<FadeInOutScript>().StartFade(0, 2);
+				for(int j = 0; j < spriteSet.transform.childCount; j++){
+					spriteSet.GetChild(j).gameObject.GetComponent<FadeInOutScript>().StartFade(0,2);
 				}
 			}
 		}

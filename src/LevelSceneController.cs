@@ -78,16 +78,16 @@ public class LevelSceneController : MonoBehaviour
     void SetLevelStates()
     {
         // Levels are numbered pack * 10 + child, which assumes at most 10 children per pack. With
-        // LastSubmittedPart 12, eachControl is 13: levels 0 to 12 are unlocked, level 12 is
+        // LastSubmittedPart 12, unlockedCount is 13: levels 0 to 12 are unlocked, level 12 is
         // highlighted, and level 13 shows child 1 of its button.
-        int eachControl = PlayerPrefs.GetInt("LastSubmittedPart") + 1;
+        int unlockedCount = PlayerPrefs.GetInt("LastSubmittedPart") + 1;
         for (int i = 0; i < packages.Length; i++)
         {
 
             for (int j = 0; j < packages[i].childCount; j++)
             {
 
-                if (eachControl > i * 10 + j)
+                if (unlockedCount > i * 10 + j)
                 {
                     // Hides child 1 of every unlocked button. Only unlocked buttons get a click
                     // listener, so locked levels cannot be clicked.
@@ -96,7 +96,7 @@ public class LevelSceneController : MonoBehaviour
                     AddClick(b, i, j);
 
 
-                    if (eachControl - 1 == i * 10 + j)
+                    if (unlockedCount - 1 == i * 10 + j)
                     {
                         packages[i].GetChild(j).GetComponent<Image>().sprite = selectedImage;
                         packages[i].GetChild(j).GetChild(0).GetComponent<Text>().color = Color.white;
@@ -108,7 +108,7 @@ public class LevelSceneController : MonoBehaviour
 
 
                 }
-                else if (eachControl == i * 10 + j)
+                else if (unlockedCount == i * 10 + j)
                 {
 
                     // Shows child 1 only on the first locked level, just past the last one

@@ -68,12 +68,12 @@ public class MotionHandler : MonoBehaviour
 
     }
 
-    void CreateNewDot(Vector3 tempPosition)
+    void CreateNewDot(Vector3 position)
     {
-        positionList.Add(tempPosition);
+        positionList.Add(position);
 
         GameObject dot = Instantiate(dotObject);
-        dot.transform.position = tempPosition;
+        dot.transform.position = position;
         CheckVertex();
     }
 
@@ -102,12 +102,12 @@ public class MotionHandler : MonoBehaviour
         Vector3 position1Y = new Vector3(0, position1.y, 0);
         Vector3 position2Y = new Vector3(0, position2.y, 0);
 
-        Vector3 tempPositionY = position1Y - position2Y;
-        Vector3 tempPositionX = position1X - position2X;
-        Debug.Log(tempPositionX);
-        if (tempPositionX.magnitude > dotPositionThreshold)
+        Vector3 offsetY = position1Y - position2Y;
+        Vector3 offsetX = position1X - position2X;
+        Debug.Log(offsetX);
+        if (offsetX.magnitude > dotPositionThreshold)
         {
-            if (tempPositionX.x > 0)
+            if (offsetX.x > 0)
             {
                 motionTypeHorizontal = 0;
                 Debug.Log("Left");
@@ -144,12 +144,12 @@ public class MotionHandler : MonoBehaviour
 
         lateMotionTypeHorizontal = motionTypeHorizontal;
 
-        Debug.Log(tempPositionY);
-        if (tempPositionY.magnitude > dotPositionThreshold)
+        Debug.Log(offsetY);
+        if (offsetY.magnitude > dotPositionThreshold)
         {
 
 
-            if (tempPositionY.y > 0)
+            if (offsetY.y > 0)
             {
                 motionTypeVertical = 0;
                 Debug.Log("Up");

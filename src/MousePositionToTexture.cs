@@ -66,11 +66,11 @@ public class MousePositionToTexture : MonoBehaviour
                 }
                 marker.transform.position = position;
                 marker.GetComponent<TrailRenderer>().time = 300;
-                Vector3 currentPos = position - touchLatePosition;
+                Vector3 movement = position - touchLatePosition;
 
                 // Path length adds up across frames, so a new point is stored only after the
                 // finger moves more than thresholdDistance.
-                threshold += currentPos.magnitude;
+                threshold += movement.magnitude;
                 if (threshold > thresholdDistance)
                 {
                     positionList.Add(position);

@@ -145,7 +145,7 @@ public class PathRecognizer : MonoBehaviour
     /// </summary>
     public void CheckAllPatternDots(Transform currentShape)
     {
-        int temp = 0;
+        int matchCount = 0;
         for (int i = 0; i < currentShape.transform.childCount; i++)
         {
             Collider2D check = Physics2D.OverlapCircle(currentShape.transform.GetChild(i).transform.position, .25f, dotMask);
@@ -154,13 +154,13 @@ public class PathRecognizer : MonoBehaviour
             {
                 if (check.gameObject != null)
                 {
-                    temp += 1;
+                    matchCount += 1;
                 }
             }
         }
 
         // A sample with no children divides by zero here.
-        float value = ((float)temp / (float)(currentShape.transform.childCount) * 100);
+        float value = ((float)matchCount / currentShape.transform.childCount * 100);
 
         ratiosPattern.Add(value);
     }
@@ -171,14 +171,14 @@ public class PathRecognizer : MonoBehaviour
     /// </summary>
     public void CheckAllInnerDots(Transform currentShape)
     {
-        int temp = 0;
+        int matchCount = 0;
         for (int i = 0; i < origin.transform.childCount; i++)
         {
             Collider2D check = Physics2D.OverlapCircle(origin.transform.GetChild(i).transform.position, .25f, patternMask);
 
             if (check && check.gameObject != null)
             {
-                temp += 1;
+                matchCount += 1;
             }
             else
             {
@@ -186,7 +186,7 @@ public class PathRecognizer : MonoBehaviour
             }
         }
 
-        float value = ((float)temp / (float)(origin.transform.childCount) * 100);
+        float value = ((float)matchCount / origin.transform.childCount * 100);
 
         ratiosShape.Add(value);
     }

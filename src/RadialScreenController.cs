@@ -47,14 +47,14 @@ public class RadialScreenController : MonoBehaviour
         }
         else if (Input.GetMouseButton(0))
         {
-            Vector3 lateMousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
+            Vector3 currentMousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
 
-            Vector3 diff = lateMousePos - mouseLatePos;
+            Vector3 diff = currentMousePos - mouseLatePos;
 
             // Accumulates the world-space drag distance since the press.
             threshHold.x += diff.magnitude;
 
-            mouseLatePos = lateMousePos;
+            mouseLatePos = currentMousePos;
         }
         else if (Input.GetMouseButtonUp(0))
         {
@@ -95,10 +95,10 @@ public class RadialScreenController : MonoBehaviour
 
             if (diff.x < 0)
             {
-                Vector3 vecs = Origin.transform.eulerAngles;
+                Vector3 angles = Origin.transform.eulerAngles;
                 // eulerAngles.z lies in the 0 to 360 range, so xMin and xMax must be given in that
                 // range.
-                if (vecs.z < Origin.GetComponent<Scroll>().xMax)
+                if (angles.z < Origin.GetComponent<Scroll>().xMax)
                 {
                     Origin.transform.Rotate(Vector3.back * axis);
                 }

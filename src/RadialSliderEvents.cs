@@ -31,15 +31,15 @@ public class RadialSliderEvents : MonoBehaviour, IPointerEnterHandler, IPointerE
             }
             else if (Input.GetMouseButton(0) && mouseOver)
             {
-                Vector3 lateMousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
+                Vector3 currentMousePos = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, Camera.main.nearClipPlane));
 
-                Vector3 diff = lateMousePos - mouseLatePos;
+                Vector3 diff = currentMousePos - mouseLatePos;
 
                 // World-space deltas are added straight to the anchored position, so the scroll
                 // speed depends on the canvas scale.
                 parentScrollRect.content.anchoredPosition = new Vector2 (parentScrollRect.content.anchoredPosition.x + diff.x, parentScrollRect.content.anchoredPosition.y);
 
-                mouseLatePos = lateMousePos;
+                mouseLatePos = currentMousePos;
             }
         }
        
