@@ -106,7 +106,7 @@ public class BodyParts : MonoBehaviour
 
         // BodyType selects a prefab named by its number under Skins/Bodies, for example BodyType 2
         // loads "Skins/Bodies/2".
-        int bodyPartType = (int)playerProperties.BodyType;
+        int bodyPartType = playerProperties.BodyType;
 
         go = Resources.Load<GameObject>(path + bodyPartType);
 
@@ -129,10 +129,10 @@ public class BodyParts : MonoBehaviour
 
         // HairType values 0 to 6 are hair sprites; 7 and above pick a hat, so HairType 8 shows hat
         // child 1.
-        if ((int)playerProperties.HairType < 7)
+        if (playerProperties.HairType < 7)
         {
             Sprites hair = Resources.Load<Sprites>("Skins/Hairs/Hairs");
-            Sprite hairSprite = hair.spriteList[(int)playerProperties.HairType];
+            Sprite hairSprite = hair.spriteList[playerProperties.HairType];
 
             // Only the last hair sprite turns on hairMesh's first child; every other choice hides
             // it.
@@ -149,27 +149,27 @@ public class BodyParts : MonoBehaviour
         }
         else
         {
-            ChangeHatMesh((int)playerProperties.HairType);
+            ChangeHatMesh(playerProperties.HairType);
         }
 
         Sprites eyeBrow = Resources.Load<Sprites>("Skins/Eyebrow/Eyebrow");
         // Eyebrows are indexed by HairType, so the eyebrow list needs an entry for every hair and
         // hat value.
-        Sprite eyeBrowSprite = eyeBrow.spriteList[(int)playerProperties.HairType];
+        Sprite eyeBrowSprite = eyeBrow.spriteList[playerProperties.HairType];
         ChangeEyebrowMesh(eyeBrowSprite);
 
 
         Sprites head = Resources.Load<Sprites>("Skins/Heads/Heads");
-        Sprite headSprite = head.spriteList[(int)playerProperties.HeadType];
+        Sprite headSprite = head.spriteList[playerProperties.HeadType];
         ChangeHeadMesh(headSprite);
 
         Sprites eye = Resources.Load<Sprites>("Skins/Eyes/Eyes");
-        Sprite eyeSprite = eye.spriteList[(int)playerProperties.EyeType];
+        Sprite eyeSprite = eye.spriteList[playerProperties.EyeType];
 
 
         Sprites mouth = Resources.Load<Sprites>("Skins/Mouths/Mouths");
         // Mouths share EyeType as their index, so eyes and mouths change together.
-        Sprite mouthSprite = mouth.spriteList[(int)playerProperties.EyeType];
+        Sprite mouthSprite = mouth.spriteList[playerProperties.EyeType];
          
         ChangeEyeMesh(eyeSprite);
         ChangeMouthMesh(mouthSprite);

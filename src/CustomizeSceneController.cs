@@ -136,10 +136,9 @@ public class CustomizeSceneController : MonoBehaviour
                 bodyParts.playerProperties.FootType = index;
 
                 // Indexes the sliced shoe sprites in the same order Init uses for FootType.
-                int indexFromSprites = index;
                 Sprite[] shoes = Resources.LoadAll<Sprite>("Skins/Shoes/Shoes");
 
-                bodyParts.ChangeFootMesh(shoes[indexFromSprites]);
+                bodyParts.ChangeFootMesh(shoes[index]);
 
                 break;
             case 4:

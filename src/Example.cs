@@ -16,23 +16,22 @@ public class Example: MonoBehaviour {
             // 36 objects spaced 10 degrees apart cover a full circle.
             int angle = i * 10;
 
-            Vector3 pos = RandomCircle(center, 1.0f , angle);
+            Vector3 pos = PointOnCircle(center, 1.0f , angle);
 
       
              
-            GameObject newObject = (GameObject)Instantiate(prefab, pos, Quaternion.identity);
+            GameObject newObject = Instantiate(prefab, pos, Quaternion.identity);
             newObject.transform.SetParent(cloneObject.transform);
         }
      }
 
-    Vector3 RandomCircle (Vector3 center ,  float radius , int a) {
-          Debug.Log(a);
-        float ang = a ;
+    Vector3 PointOnCircle (Vector3 center ,  float radius , int angle) {
+          Debug.Log(angle);
         Vector3 pos;
         // Sin for x and Cos for y puts 0 degrees directly above center and runs clockwise. For
         // example, 90 degrees gives center plus (radius, 0).
-        pos.x = center.x + radius * Mathf.Sin(ang * Mathf.Deg2Rad);
-        pos.y = center.y + radius * Mathf.Cos(ang * Mathf.Deg2Rad);
+        pos.x = center.x + radius * Mathf.Sin(angle * Mathf.Deg2Rad);
+        pos.y = center.y + radius * Mathf.Cos(angle * Mathf.Deg2Rad);
         pos.z = center.z;
         return pos;
     }

@@ -14,7 +14,7 @@ public class MoreGamesController : MonoBehaviour
 
     void Resize()
     {
-        float ratio = (float)Screen.width / (float)Screen.height;
+        float ratio = (float)Screen.width / Screen.height;
         float marginValues = ratio - 1.333f;
         // At 16:9 (1.778) the margin is 0.444, giving about 156.6, so offsetMin.y becomes about
         // -422.6. At 4:3 it is -266.

@@ -89,7 +89,7 @@ public class PathController : MonoBehaviour
         currentShape.transform.localScale = Vector3.zero;
 
         // FadeOut runs on this object when the 2-second scale tween to 0.5 completes.
-        iTween.ScaleTo(currentShape, iTween.Hash("oncompletetarget", this.gameObject , "oncomplete", "FadeOut", "oncompleteparams", currentShape,"scale", new Vector3(1, 1, 1) * .5f, "time", 2f, "easetype", iTween.EaseType.easeOutBack));
+        iTween.ScaleTo(currentShape, iTween.Hash("oncompletetarget", this.gameObject , "oncomplete", "FadeOut", "oncompleteparams", currentShape,"scale", Vector3.one * .5f, "time", 2f, "easetype", iTween.EaseType.easeOutBack));
     }
 
     public void FadeOut(GameObject thisShape)

@@ -68,7 +68,7 @@ public class PlatformTrigger : MonoBehaviour
         if (GetComponent<PlatformTrigger>().isActiveAndEnabled)
         {
             // Only objects tagged Player or Block press the plate.
-            if ((other).gameObject.tag == "Player" || (other).gameObject.tag == "Block")
+            if (other.gameObject.tag == "Player" || other.gameObject.tag == "Block")
             {
                 onTrigger = true;
 
@@ -122,7 +122,7 @@ public class PlatformTrigger : MonoBehaviour
     {
         if (GetComponent<PlatformTrigger>().isActiveAndEnabled)
         {
-            if ((other).gameObject.tag == "Player" || (other).gameObject.tag == "Block")
+            if (other.gameObject.tag == "Player" || other.gameObject.tag == "Block")
             {
                 onTrigger = false;
 

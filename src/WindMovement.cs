@@ -39,14 +39,13 @@ public class WindMovement : MonoBehaviour {
                 // Speed is half the remaining gap to the target, so the lift eases in: a 4 unit
                 // gap gives 2 units per second.
                 GetComponent<Rigidbody2D>().velocity = new Vector2(0, (targetPoint.localPosition.y - transform.localPosition.y) * 0.5f);
-                transform.parent.GetChild(1).rotation =  Quaternion.Euler(0, 0, Mathf.Sin(Time.realtimeSinceStartup * 5)*5); ;
+                transform.parent.GetChild(1).rotation =  Quaternion.Euler(0, 0, Mathf.Sin(Time.realtimeSinceStartup * 5)*5);
             }
             else
             {
-                Vector3 childPos = transform.localPosition;
                 // When the timer runs out the collider stays on only if the lift is at or below
                 // its start height.
-                if (childPos.y <= firstPosition.y)
+                if (transform.localPosition.y <= firstPosition.y)
                 {
                     GetComponent<PolygonCollider2D>().enabled = true;
                 }
@@ -55,7 +54,7 @@ public class WindMovement : MonoBehaviour {
                     GetComponent<PolygonCollider2D>().enabled = false;
                 }
                 isMoving = false;
-                transform.parent.GetChild(1).rotation = Quaternion.Euler(0, 0, 0);
+                transform.parent.GetChild(1).rotation = Quaternion.identity;
             }
         }
 		else
